@@ -132,9 +132,9 @@ namespace FingerprintSpy
                 {
                     if (minNumSet[i, 2] == maxNumSet[i - 3, 2] && rightFlag == false)
                     {
-                        if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 1, 1]) <= 5)
+                        if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 3, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 3, 1]) <= 5)
                         {
-                            maxNumSet[i - 1, 2] = -1;
+                            maxNumSet[i - 3, 2] = -1;
                             match++;
                             rightFlag = true;
                         }
