@@ -2,7 +2,6 @@
 // Compiled only off Windows: the database that "Data Source" names is read as the SQL script of the
 // same name ending in .sql, run into an in-memory SQLite database (Mono.Data.Sqlite), where the
 // queries of Recognition run as they are; SQLite binds ? parameters by position, as OleDb does.
-using System.Data;
 using System.Data.Common;
 using System.IO;
 using Mono.Data.Sqlite;
