@@ -28,9 +28,9 @@ namespace FingerprintSpy
             coX = r.Next(98, 145);
             coY = r.Next(136, 185);
 
-            for (y = 0; y < C.Height - 1; y++)
+            for (y = 0; y < C.Width - 1; y++)
             {
-                for (x = 0; x < C.Width - 1; x++)
+                for (x = 0; x < C.Height - 1; x++)
                 {
                     Color pixelColor = C.GetPixel(y, x);
                     if ((pixelColor.R == Convert.ToByte(75)) && (pixelColor.G == Convert.ToByte(50)) && (pixelColor.B == Convert.ToByte(74)))
@@ -47,9 +47,9 @@ namespace FingerprintSpy
             Emi = 0;
 
 
-            for (y = 0; y < C.Height - 1; y++)
+            for (y = 0; y < C.Width - 1; y++)
             {
-                for (x = 0; x < C.Width - 1; x++)
+                for (x = 0; x < C.Height - 1; x++)
                 {
                     Color pixelColor = C.GetPixel(y, x);
                     I = (Convert.ToUInt32(pixelColor.R) - W0) * (Convert.ToUInt32(pixelColor.R) - W0);
@@ -58,25 +58,25 @@ namespace FingerprintSpy
                 }
             }
 
-            Vi = Convert.ToUInt32(Math.Abs(Emi / h));
+            Vi = Math.Max(1, Convert.ToUInt32(Math.Abs(Emi / h)));
 
             uint W = 50;
             uint V0 = 50;
-            for (y = 0; y < C.Height - 1; y++)
+            for (y = 0; y < C.Width - 1; y++)
             {
-                for (x = 0; x < C.Width - 1; x++)
+                for (x = 0; x < C.Height - 1; x++)
                 {
                     Color pixelColor = C.GetPixel(y, x);
 
 
                     if (Convert.ToUInt32(pixelColor.R) > W0)
                     {
-                        Ei = W + Convert.ToUInt32(Math.Sqrt((V0 * (Convert.ToUInt32(pixelColor.R) - W0) * (Convert.ToUInt32(pixelColor.R) - W0)) / Vi));
+                        Ei = Math.Min(255, W + Convert.ToUInt32(Math.Sqrt((V0 * (Convert.ToUInt32(pixelColor.R) - W0) * (Convert.ToUInt32(pixelColor.R) - W0)) / Vi)));
                         C.SetPixel(y, x, Color.FromArgb(255, Convert.ToInt32(Ei), Convert.ToInt16(Ei), Convert.ToInt16(Ei)));
                     }
                     else
                     {
-                        Ei = W -  Convert.ToUInt32(Math.Sqrt((V0 * (Convert.ToUInt32(pixelColor.R) - W0) * (Convert.ToUInt32(pixelColor.R) - W0)) / Vi));
+                        Ei = W -  Math.Min(W, Convert.ToUInt32(Math.Sqrt((V0 * (Convert.ToUInt32(pixelColor.R) - W0) * (Convert.ToUInt32(pixelColor.R) - W0)) / Vi)));
                         C.SetPixel(y, x, Color.FromArgb(255, Convert.ToInt32(Ei), Convert.ToInt16(Ei), Convert.ToInt16(Ei)));
                     }
                 }
@@ -94,9 +94,9 @@ public  void Sobel()
                 int Gy = 0;
                 int Gx = 0;
 
-                for (int i = 1; i < H - 1; i++)
+                for (int i = 1; i < W - 1; i++)
                 {
-                    for (int j = 1; j < W - 1; j++)
+                    for (int j = 1; j < H - 1; j++)
                     {
                         int[] masi = new int[10];
                         masi[1] = Convert.ToInt32(A.GetPixel(i - 1, j - 1).R);
@@ -116,6 +116,7 @@ public  void Sobel()
 
                     }
                 }
+                A.Dispose();
             }
 
             public void LocalOrientation()
@@ -129,9 +130,9 @@ public  void Sobel()
                                      + (2 * Gma[i, j - 1, 0] * Gma[i, j - 1, 1]) + (2 * Gma[i, j, 0] * Gma[i, j, 1]) + (2 * Gma[i, j + 1, 0] * Gma[i, j + 1, 1])
                                      + (2 * Gma[i + 1, j - 1, 0] * Gma[i + 1, j - 1, 1]) + (2 * Gma[i + 1, j, 0] * Gma[i + 1, j, 1]) + (2 * Gma[i + 1, j + 1, 0] * Gma[i + 1, j + 1, 1]);
 
-                        double Vy = ((Gma[i - 1, j - 1, 0] * Gma[i - 1, j - 1, 1] * Gma[i - 1, j - 1, 0] * Gma[i - 1, j - 1, 1]) + (Gma[i - 1, j, 0] * Gma[i - 1, j, 1] * Gma[i - 1, j, 0] * Gma[i - 1, j, 1]) + (Gma[i - 1, j + 1, 0] * Gma[i - 1, j + 1, 1] * Gma[i - 1, j + 1, 0] * Gma[i - 1, j + 1, 1])
-                                     + (Gma[i, j - 1, 0] * Gma[i, j - 1, 1] * Gma[i, j - 1, 0] * Gma[i, j - 1, 1]) + (Gma[i, j, 0] * Gma[i, j, 1] * Gma[i, j, 0] * Gma[i, j, 1]) + (Gma[i, j + 1, 0] * Gma[i, j + 1, 1] * Gma[i, j + 1, 0] * Gma[i, j + 1, 1])
-                                     + (Gma[i + 1, j - 1, 0] * Gma[i + 1, j - 1, 1] * Gma[i + 1, j - 1, 0] * Gma[i + 1, j - 1, 1]) + (Gma[i + 1, j, 0] * Gma[i + 1, j, 1] * Gma[i + 1, j, 0] * Gma[i + 1, j, 1]) + (Gma[i + 1, j + 1, 0] * Gma[i + 1, j + 1, 1] * Gma[i + 1, j + 1, 0] * Gma[i + 1, j + 1, 1]));
+                        double Vy = ((Gma[i - 1, j - 1, 0] * Gma[i - 1, j - 1, 0] - Gma[i - 1, j - 1, 1] * Gma[i - 1, j - 1, 1]) + (Gma[i - 1, j, 0] * Gma[i - 1, j, 0] - Gma[i - 1, j, 1] * Gma[i - 1, j, 1]) + (Gma[i - 1, j + 1, 0] * Gma[i - 1, j + 1, 0] - Gma[i - 1, j + 1, 1] * Gma[i - 1, j + 1, 1])
+                                     + (Gma[i, j - 1, 0] * Gma[i, j - 1, 0] - Gma[i, j - 1, 1] * Gma[i, j - 1, 1]) + (Gma[i, j, 0] * Gma[i, j, 0] - Gma[i, j, 1] * Gma[i, j, 1]) + (Gma[i, j + 1, 0] * Gma[i, j + 1, 0] - Gma[i, j + 1, 1] * Gma[i, j + 1, 1])
+                                     + (Gma[i + 1, j - 1, 0] * Gma[i + 1, j - 1, 0] - Gma[i + 1, j - 1, 1] * Gma[i + 1, j - 1, 1]) + (Gma[i + 1, j, 0] * Gma[i + 1, j, 0] - Gma[i + 1, j, 1] * Gma[i + 1, j, 1]) + (Gma[i + 1, j + 1, 0] * Gma[i + 1, j + 1, 0] - Gma[i + 1, j + 1, 1] * Gma[i + 1, j + 1, 1]));
 
                         int kugla;
                         if (Vx != 0 && Vy != 0)
@@ -189,18 +190,20 @@ public  void Sobel()
                         maska2[2, 1] = Oma[i + 1, j];
                         maska2[2, 2] = Oma[i + 1, j + 1];
 
+                        fA = 0; tA = 0;
                         for (k = 0; k < 3; k++)
                         {
-                            fA += 2 * Math.Sin(maska[k, 2]);
-                            tA += 2 * Math.Sin(maska[k, 0]);
+                            fA += 2 * Math.Sin(maska[k, 2] * Math.PI / 180);
+                            tA += 2 * Math.Sin(maska[k, 0] * Math.PI / 180);
                         }
                         formA = fA - tA;
 
 
+                        fB = 0; tB = 0;
                         for (c = 0; c < 3; c++)
                         {
-                            fB += 2 * Math.Cos(maska2[2, c]);
-                            tB += 2 * Math.Cos(maska2[0, c]);
+                            fB += 2 * Math.Cos(maska2[2, c] * Math.PI / 180);
+                            tB += 2 * Math.Cos(maska2[0, c] * Math.PI / 180);
                         }
                         formB = fB - tB;
                         if ((formB < 0) && (formA < 0))

@@ -11,6 +11,7 @@ namespace FingerprintSpy
             int height = result.Height;
             RectangleF cloneRect = new RectangleF(0, 0, width, height);
             Bitmap tempPic = result.Clone(cloneRect, System.Drawing.Imaging.PixelFormat.Undefined);
+            result.Dispose();
 
             for (int i = 0; i < height - 1; i++)
             {

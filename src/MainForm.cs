@@ -27,6 +27,7 @@ namespace FingerprintSpy
             }
             using (Image image = Image.FromFile(openFileDialog.FileName))
             {
+                pictureBox.Image?.Dispose();
                 pictureBox.Image = new Bitmap(image, 256, 256);
             }
             recognition = new Recognition();

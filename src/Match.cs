@@ -42,7 +42,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[1, 2] == maxNumSet[i, 2] && rightFlag == false)
+                        if (minNumSet[1, 2] == maxNumSet[i, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[1, 0] - maxNumSet[i, 0]) <= 5 && Math.Abs(minNumSet[1, 1] - maxNumSet[i, 1]) <= 5)
                             {
@@ -51,7 +51,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[1, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
+                        if (minNumSet[1, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[1, 0] - maxNumSet[i + 1, 0]) <= 5 && Math.Abs(minNumSet[1, 1] - maxNumSet[i + 1, 1]) <= 5)
                             {
@@ -60,7 +60,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[1, 2] == maxNumSet[i + 2, 2] && rightFlag == false)
+                        if (minNumSet[1, 2] == maxNumSet[i + 2, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[1, 0] - maxNumSet[i + 2, 0]) <= 5 && Math.Abs(minNumSet[1, 1] - maxNumSet[i + 2, 1]) <= 5)
                             {
@@ -69,7 +69,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[1, 2] == maxNumSet[i + 3, 2] && rightFlag == false)
+                        if (minNumSet[1, 2] == maxNumSet[i + 3, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[1, 0] - maxNumSet[i + 3, 0]) <= 5 && Math.Abs(minNumSet[1, 1] - maxNumSet[i + 3, 1]) <= 5)
                             {
@@ -90,7 +90,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
+                        if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 1, 1]) <= 5)
                             {
@@ -99,7 +99,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
+                        if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[i, 0] - maxNumSet[i, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i, 1]) <= 5)
                             {
@@ -108,7 +108,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[i, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
+                        if (minNumSet[i, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[i, 0] - maxNumSet[i + 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i + 1, 1]) <= 5)
                             {
@@ -117,7 +117,7 @@ namespace FingerprintSpy
                                 rightFlag = true;
                             }
                         }
-                        else if (minNumSet[i, 2] == maxNumSet[i + 2, 2] && rightFlag == false)
+                        if (minNumSet[i, 2] == maxNumSet[i + 2, 2] && rightFlag == false)
                         {
                             if (Math.Abs(minNumSet[i, 0] - maxNumSet[i + 2, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i + 2, 1]) <= 5)
                             {
@@ -139,7 +139,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i - 2, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i - 2, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 2, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 2, 1]) <= 5)
                         {
@@ -148,7 +148,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 1, 1]) <= 5)
                         {
@@ -157,7 +157,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i, 1]) <= 5)
                         {
@@ -166,7 +166,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i + 1, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i + 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i + 1, 1]) <= 5)
                         {
@@ -187,7 +187,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i - 3, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i - 3, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 3, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 3, 1]) <= 5)
                         {
@@ -196,7 +196,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i - 2, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i - 2, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 2, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 2, 1]) <= 5)
                         {
@@ -205,7 +205,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i - 1, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i - 1, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i - 1, 1]) <= 5)
                         {
@@ -214,7 +214,7 @@ namespace FingerprintSpy
                             rightFlag = true;
                         }
                     }
-                    else if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
+                    if (minNumSet[i, 2] == maxNumSet[i, 2] && rightFlag == false)
                     {
                         if (Math.Abs(minNumSet[i, 0] - maxNumSet[i, 0]) <= 5 && Math.Abs(minNumSet[i, 1] - maxNumSet[i, 1]) <= 5)
                         {

@@ -56,6 +56,7 @@ namespace FingerprintSpy
                 }
             }
             bt = MinuEliminate(binthuImage);
+            binthuImage.Dispose();
             return bt;
         }
 
@@ -97,7 +98,7 @@ namespace FingerprintSpy
                     {
                         while (interNum <= 25 && m < 10 && m > 0 && n < 10 && n > 0)
                         {
-                            int k = 1, l = 1;
+                            int k = m, l = n;
                             int r = m, w = n;
                             for (x = 0; x < 3; x++)
                             {
@@ -221,6 +222,7 @@ namespace FingerprintSpy
                         }
                         m = o;
                         n = q;
+                        interNum = 0;
                         //first termination
                         while (interNum <= 25 && m < 10 && m > 0 && n < 10 && n > 0)
                         {
@@ -245,6 +247,7 @@ namespace FingerprintSpy
                         }
                         m = s;
                         n = t;
+                        interNum = 0;
                         //second termination
                         while (interNum <= 25 && m < 10 && m > 0 && n < 10 && n > 0)
                         {

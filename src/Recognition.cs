@@ -131,6 +131,7 @@ namespace FingerprintSpy
                 dap.Fill(ds, "List");
                 GC.Collect();
                 dt1 = ds.Tables["List"];
+                if (dt1.Rows.Count == 0) break;
                 string fingerprintID = dt1.Rows[id]["Fingerprint_ID"].ToString();
 
                 string SQL1;
