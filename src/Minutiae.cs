@@ -29,8 +29,7 @@ namespace FingerprintSpy
                     }
                     if (patch[1, 1] == 1)
                     {
-                        int num, del;
-                        num = Math.Abs(-2) + Math.Abs(1);
+                        int del;
                         del = Math.Abs(patch[0, 0] - patch[1, 0]) + Math.Abs(patch[1, 0] - patch[2, 0]) + Math.Abs(patch[2, 0] - patch[2, 1])
                               + Math.Abs(patch[2, 1] - patch[2, 2]) + Math.Abs(patch[2, 2] - patch[1, 2]) + Math.Abs(patch[1, 2] - patch[0, 2])
                               + Math.Abs(patch[0, 2] - patch[0, 1]) + Math.Abs(patch[0, 1] - patch[0, 0]);
@@ -76,7 +75,6 @@ namespace FingerprintSpy
                 int countTermin = 0;
                 int countTerminNum1 = 0;
                 int countTerminNum2 = 0;
-                int countTerminNum3 = 0;
                 int a = (int)minutiae.GetValue(i);
                 int b = (int)minutiae.GetValue(i + 1);
                 int temp;
@@ -93,7 +91,6 @@ namespace FingerprintSpy
                             }
                         }
                     }
-                    int[,] patch = new int[3, 3];
                     if ((int)minutiae.GetValue(i + 2) == 0)
                     {
                         while (interNum <= 25 && m < 10 && m > 0 && n < 10 && n > 0)
@@ -106,7 +103,6 @@ namespace FingerprintSpy
                                 {
                                     int tra;
                                     tra = pat[r + x - 1, w + y - 1];
-                                    patch[x, y] = tra;
                                     if (tra == 5)
                                     {
                                         pat[r + x - 1, w + y - 1] = 1;
@@ -170,7 +166,6 @@ namespace FingerprintSpy
                             {
                                 int tra;
                                 tra = pat[r + x - 1, w + y - 1];
-                                patch[x, y] = tra;
                                 if (tra == 5)
                                 {
                                     if (u == 1)
@@ -207,7 +202,6 @@ namespace FingerprintSpy
                                 {
                                     int tra;
                                     tra = pat[m + x - 1, n + y - 1];
-                                    patch[x, y] = tra;
                                     if (tra == 5)
                                     {
                                         pat[m + x - 1, n + y - 1] = 1;
@@ -232,7 +226,6 @@ namespace FingerprintSpy
                                 {
                                     int tra;
                                     tra = pat[m + x - 1, n + y - 1];
-                                    patch[x, y] = tra;
                                     if (tra == 5)
                                     {
                                         pat[m + x - 1, n + y - 1] = 2;
@@ -257,7 +250,6 @@ namespace FingerprintSpy
                                 {
                                     int tra;
                                     tra = pat[m + x - 1, n + y - 1];
-                                    patch[x, y] = tra;
                                     if (tra == 5)
                                     {
                                         pat[m + x - 1, n + y - 1] = 3;

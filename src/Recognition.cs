@@ -45,12 +45,8 @@ namespace FingerprintSpy
             {
                 if (minutiae[i - 1] <= 60)
                 {
-                    int x;
-                    x = minutiae[i - 4];
                     finalMin[s] = minutiae[i - 4];
                     s++;
-                    int y;
-                    y = minutiae[i - 3];
                     finalMin[s] = minutiae[i - 3];
                     s++;
                     finalMin[s] = minutiae[i - 2];
@@ -118,11 +114,8 @@ namespace FingerprintSpy
                 for (int i = 4, j = 0; j < noOfMin; j++, i += 5)
                 {
                     matchMatrix1[j, 0] = finalMin[i - 1];
-                    int x = matchMatrix1[j, 0];
                     matchMatrix1[j, 1] = finalMin[i];
-                    int y = matchMatrix1[j, 1];
                     matchMatrix1[j, 2] = finalMin[i - 2];
-                    int type = matchMatrix1[j, 2];
                 }
                 string SQL;
                 SQL = "SELECT * FROM Fingerprint";
