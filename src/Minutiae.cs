@@ -75,8 +75,8 @@ namespace FingerprintSpy
                 int countTermin = 0;
                 int countTerminNum1 = 0;
                 int countTerminNum2 = 0;
-                int a = (int)minutiae.GetValue(i);
-                int b = (int)minutiae.GetValue(i + 1);
+                int a = minutiae[i];
+                int b = minutiae[i + 1];
                 int temp;
                 if (a >= 5 && a <= 250 && b >= 5 && b <= 250)
                 {
@@ -91,7 +91,7 @@ namespace FingerprintSpy
                             }
                         }
                     }
-                    if ((int)minutiae.GetValue(i + 2) == 0)
+                    if (minutiae[i + 2] == 0)
                     {
                         while (interNum <= 25 && m < 10 && m > 0 && n < 10 && n > 0)
                         {
@@ -156,7 +156,7 @@ namespace FingerprintSpy
                             d++;
                         }
                     }
-                    if ((int)minutiae.GetValue(i + 2) == 1)
+                    if (minutiae[i + 2] == 1)
                     {
                         int k = 1, l = 1, o = 1, q = 1, s = 1, t = 1, u = 1;
                         int r = m, w = n;

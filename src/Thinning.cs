@@ -78,7 +78,7 @@ namespace FingerprintSpy
                 }
                 for (int n = 0; n < m - 1; n = n + 2)
                 {
-                    int cord1 = (int)mark.GetValue(n), cord2 = (int)mark.GetValue(n + 1);
+                    int cord1 = mark[n], cord2 = mark[n + 1];
                     result.SetPixel(cord1, cord2, Color.Black);
                 }
                 if (m != 0)
@@ -136,7 +136,7 @@ namespace FingerprintSpy
                     }
                     for (int n = 0; n < m - 1; n = n + 2)
                     {
-                        int cord1 = (int)mark.GetValue(n), cord2 = (int)mark.GetValue(n + 1);
+                        int cord1 = mark[n], cord2 = mark[n + 1];
                         result.SetPixel(cord1, cord2, Color.Black);
                     }
                     if (m != 0)
