@@ -33,7 +33,7 @@ namespace FingerprintSpy
                 for (x = 0; x < C.Height - 1; x++)
                 {
                     Color pixelColor = C.GetPixel(y, x);
-                    if ((pixelColor.R == Convert.ToByte(75)) && (pixelColor.G == Convert.ToByte(50)) && (pixelColor.B == Convert.ToByte(74)))
+                    if ((pixelColor.R == 75) && (pixelColor.G == 50) && (pixelColor.B == 74))
                     {
                         coX = y;
                         coY = x;
@@ -99,14 +99,14 @@ public  void Sobel()
                     for (int j = 1; j < H - 1; j++)
                     {
                         int[] masi = new int[10];
-                        masi[1] = Convert.ToInt32(A.GetPixel(i - 1, j - 1).R);
-                        masi[2] = Convert.ToInt32(A.GetPixel(i - 1, j).R);
-                        masi[3] = Convert.ToInt32(A.GetPixel(i - 1, j + 1).R);
-                        masi[4] = Convert.ToInt32(A.GetPixel(i, j - 1).R);
-                        masi[6] = Convert.ToInt32(A.GetPixel(i, j + 1).R);
-                        masi[7] = Convert.ToInt32(A.GetPixel(i + 1, j - 1).R);
-                        masi[8] = Convert.ToInt32(A.GetPixel(i + 1, j).R);
-                        masi[9] = Convert.ToInt32(A.GetPixel(i + 1, j + 1).R);
+                        masi[1] = A.GetPixel(i - 1, j - 1).R;
+                        masi[2] = A.GetPixel(i - 1, j).R;
+                        masi[3] = A.GetPixel(i - 1, j + 1).R;
+                        masi[4] = A.GetPixel(i, j - 1).R;
+                        masi[6] = A.GetPixel(i, j + 1).R;
+                        masi[7] = A.GetPixel(i + 1, j - 1).R;
+                        masi[8] = A.GetPixel(i + 1, j).R;
+                        masi[9] = A.GetPixel(i + 1, j + 1).R;
 
                         Gx = Math.Abs(masi[7] - masi[1] + 2 * masi[8] - 2 * masi[2] + masi[9] - masi[3]);
                         Gy = Math.Abs(masi[3] - masi[1] + 2 * masi[6] - 2 * masi[4] + masi[9] - masi[7]);
