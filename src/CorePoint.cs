@@ -160,7 +160,6 @@ public  void Sobel()
             {
                 double formA, formB;
                 int[,] maska = new int[3, 3];
-                int[,] maska2 = new int[3, 3];
                 double fA = 0;
                 double tA = 0;
                 double fB = 0;
@@ -180,16 +179,6 @@ public  void Sobel()
                         maska[2, 1] = Oma[i + 1, j];
                         maska[2, 2] = Oma[i + 1, j + 1];
 
-                        maska2[0, 0] = Oma[i - 1, j - 1];
-                        maska2[0, 1] = Oma[i - 1, j];
-                        maska2[0, 2] = Oma[i - 1, j + 1];
-                        maska2[1, 0] = Oma[i, j - 1];
-                        maska2[1, 1] = Oma[i, j];
-                        maska2[1, 2] = Oma[i, j + 1];
-                        maska2[2, 0] = Oma[i + 1, j - 1];
-                        maska2[2, 1] = Oma[i + 1, j];
-                        maska2[2, 2] = Oma[i + 1, j + 1];
-
                         fA = 0; tA = 0;
                         for (k = 0; k < 3; k++)
                         {
@@ -202,8 +191,8 @@ public  void Sobel()
                         fB = 0; tB = 0;
                         for (c = 0; c < 3; c++)
                         {
-                            fB += 2 * Math.Cos(maska2[2, c] * Math.PI / 180);
-                            tB += 2 * Math.Cos(maska2[0, c] * Math.PI / 180);
+                            fB += 2 * Math.Cos(maska[2, c] * Math.PI / 180);
+                            tB += 2 * Math.Cos(maska[0, c] * Math.PI / 180);
                         }
                         formB = fB - tB;
                         if ((formB < 0) && (formA < 0))
