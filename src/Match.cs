@@ -7,9 +7,9 @@ namespace FingerprintSpy
         public string[] Matching(int[,] fingerprint1, int[,] fingerprint2)
         {
             int match = 0;
-            bool flag = fingerprint1.GetLength(0) > fingerprint2.GetLength(0) ? false : true;
-            int[,] minNumSet = flag ? fingerprint1 : fingerprint2;
-            int[,] maxNumSet = flag ? fingerprint2 : fingerprint1;
+            bool firstIsSmaller = fingerprint1.GetLength(0) <= fingerprint2.GetLength(0);
+            int[,] minNumSet = firstIsSmaller ? fingerprint1 : fingerprint2;
+            int[,] maxNumSet = firstIsSmaller ? fingerprint2 : fingerprint1;
             bool rightFlag = false;
             for (int i = 0; i < minNumSet.GetLength(0); i++)
             {
