@@ -66,7 +66,7 @@ namespace FingerprintSpy
                             {
                                 step_4 = true;
                             }
-                            if (step_1 && step_2 != false && step_3 != false && step_4 != false)
+                            if (step_1 && step_2 && step_3 && step_4)
                             {
                                 mark.SetValue(i, m);
                                 m++;
@@ -124,7 +124,7 @@ namespace FingerprintSpy
                                 {
                                     step_4 = true;
                                 }
-                                if (step_1 && step_2 != false && step_3 != false && step_4 != false)
+                                if (step_1 && step_2 && step_3 && step_4)
                                 {
                                     mark.SetValue(i, m);
                                     m++;
@@ -149,7 +149,7 @@ namespace FingerprintSpy
                     }
                 }
                 else end = true;
-            } while (end != true);
+            } while (!end);
             c.Dispose();
             c2.Dispose();
             return result;
